@@ -1,0 +1,9 @@
+namespace MiriZa.Controls
+{
+    // Вид сообщения: обычное или об ошибке.
+    public enum DialogKind
+    {
+        Info,
+        Error
+    }
+}
