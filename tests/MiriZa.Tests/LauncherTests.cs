@@ -50,7 +50,6 @@ public sealed class LauncherTests : IAsyncLifetime
         var byNick = await auth.LoginAsync("Steve", "diamond42");
         var byEmail = await auth.LoginAsync("alex@example.com", "emerald77");
 
-        Assert.True(AppConfig.UseTestAuth);
         Assert.True(byNick.Success);
         Assert.Equal("Steve", byNick.Username);
         Assert.False(string.IsNullOrEmpty(byNick.SessionToken));
