@@ -149,7 +149,7 @@ namespace MiriZa {
             this.Navigate(new MiriZa.Views.AuthView(this, null), false);
         }
         
-        private async System.Threading.Tasks.Task ValidateStoredSessionAsync(MiriZa.Services.Session session) {
+        internal async System.Threading.Tasks.Task ValidateStoredSessionAsync(MiriZa.Services.Session session) {
             MiriZa.Services.AuthResult validation = await this._auth.ValidateSessionAsync(session);
             if ((object.ReferenceEquals(this._session, session) == false)) {
                 return;

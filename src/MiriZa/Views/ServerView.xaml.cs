@@ -16,25 +16,11 @@ namespace MiriZa.Views
             NameText.Text = server.Name;
         }
 
-        // Тихая проверка входа при возвращении в окно: сбой не поднимает тревогу.
+        // Тихая проверка входа при возвращении в окно — та же, что для сохранённого входа при запуске:
+        // отказ сайта — выход, новый ник — в шапку, сбой не поднимает тревогу.
         internal async void RefreshAccountQuietly()
         {
-            var session = _shell.CurrentSession;
-            var result = await _shell.Auth.ValidateSessionAsync(session);
-
-            if (!ReferenceEquals(_shell.CurrentSession, session))  // не выйти в новом входе
-            {
-                return;
-            }
-
-            if (result.Status == ApiStatus.Rejected)
-            {
-                _shell.SignOut(result.Error);
-            }
-            else if (result.Success)
-            {
-                _shell.UpdateSession(result.Username);
-            }
+            await _shell.ValidateStoredSessionAsync(_shell.CurrentSession);
         }
 
         private void OnBackClick(object sender, RoutedEventArgs e)
