@@ -64,9 +64,9 @@ namespace MiriZa {
         }
         
         private void OnUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e) {
-            e.Handled = true;
             MiriZa.ShellWindow shell = this.MainWindow as MiriZa.ShellWindow;
-            if ((shell != null)) {
+            if (((shell != null) && shell.IsVisible)) {
+                e.Handled = true;
                 shell.ShowError("Непредвиденная ошибка", e.Exception.Message);
             }
         }
