@@ -269,9 +269,9 @@ namespace MiriZa {
             from.IsHitTestVisible = false;
             this._activeHost = incoming;
             if ((animate == false)) {
-                incoming.BeginAnimation(System.Windows.Controls.InkPresenter.OpacityProperty, null);
+                incoming.BeginAnimation(System.Windows.UIElement.OpacityProperty, null);
                 incoming.Opacity = 1;
-                from.BeginAnimation(System.Windows.Controls.InkPresenter.OpacityProperty, null);
+                from.BeginAnimation(System.Windows.UIElement.OpacityProperty, null);
                 from.Opacity = 0;
                 from.Visibility = System.Windows.Visibility.Collapsed;
                 from.Content = null;
@@ -279,7 +279,7 @@ namespace MiriZa {
             }
             System.Windows.Duration duration = ((System.Windows.Duration)(this.FindResource("DurationNormal")));
             System.Windows.Media.Animation.IEasingFunction ease = ((System.Windows.Media.Animation.IEasingFunction)(this.FindResource("EaseInOut")));
-            incoming.BeginAnimation(System.Windows.Controls.InkPresenter.OpacityProperty, new System.Windows.Media.Animation.DoubleAnimation(1, duration) {
+            incoming.BeginAnimation(System.Windows.UIElement.OpacityProperty, new System.Windows.Media.Animation.DoubleAnimation(1, duration) {
                     EasingFunction = ease});
             System.Windows.Media.Animation.DoubleAnimation fadeOut = new System.Windows.Media.Animation.DoubleAnimation(0, duration);
             fadeOut.EasingFunction = ease;
@@ -290,7 +290,7 @@ namespace MiriZa {
                 from.Visibility = System.Windows.Visibility.Collapsed;
                 from.Content = null;
             };
-            from.BeginAnimation(System.Windows.Controls.InkPresenter.OpacityProperty, fadeOut);
+            from.BeginAnimation(System.Windows.UIElement.OpacityProperty, fadeOut);
         }
         
         internal System.Threading.Tasks.Task<bool> ShowMessageAsync(string title, string text, MiriZa.Controls.DialogKind kind = MiriZa.Controls.DialogKind.Info, string okText = "Понятно", string cancelText = null) {

@@ -115,7 +115,7 @@ namespace MiriZa.Views {
         private void ShowError(string text) {
             this.ErrorText.Text = text;
             this.ErrorPanel.Visibility = System.Windows.Visibility.Visible;
-            this.ErrorPanel.BeginAnimation(System.Windows.Controls.Primitives.Popup.OpacityProperty, new System.Windows.Media.Animation.DoubleAnimation(0, 1, ((System.Windows.Duration)(this.FindResource("DurationNormal")))));
+            this.ErrorPanel.BeginAnimation(System.Windows.UIElement.OpacityProperty, new System.Windows.Media.Animation.DoubleAnimation(0, 1, ((System.Windows.Duration)(this.FindResource("DurationNormal")))));
         }
         
         private void OnSiteLinkClick(object sender, System.Windows.RoutedEventArgs e) {
