@@ -1,5 +1,5 @@
 // A stand-in for the launcher API of the site calraro.ru, which can't be had here. It serves the
-// same contract (shared/design.md) on this machine, so that the launcher and its tests can sign in,
+// same contract on this machine, so that the launcher and its tests can sign in,
 // check and end a session, and read the servers and their statuses. Accounts and servers are read
 // from accounts.json and servers.json in the content root (this folder) on every request; session
 // tokens are made at sign-in and held in memory until logout.
